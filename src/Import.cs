@@ -209,7 +209,7 @@ namespace DalleRex.MobileDevice
             //strip off the pcdb folder path
             string strDatabaseFilePath = a_strRemotePath.Replace(m_strDataBaseLocation, "");
             //strip off the begining and trailing slashes from the path
-            strDatabaseFilePath = strDatabaseFilePath.Trim('\\');
+            strDatabaseFilePath = strDatabaseFilePath.Trim('\\', '/');
             //now append the temp folay location
             string strLocalFilePath = System.IO.Path.Combine(m_strTempDirLoc, strDatabaseFilePath);
             //create the folders
@@ -349,10 +349,11 @@ namespace DalleRex.MobileDevice
             }
 
             // BuildTreeStructure touches Windows Forms controls, so it is passed to the UI thread
-            // with BeginInvoke rather than called on this copy thread.
-            m_ProgressForm.CloseEx();
+            // with BeginInvoke rather than called on this copy thread. It is posted before the
+            // close, so that m_ProgressForm_FormClosed shows the import form after the tree is built.
             BuildTreeDelegate objBuildTreeDel = new BuildTreeDelegate(BuildTreeStructure);
             m_ProgressForm.BeginInvoke(objBuildTreeDel);
+            m_ProgressForm.CloseEx();
         }
         /// <summary>
         /// Holds the site nodes from the last tree build. GetSelectedSites reads it directly, and

@@ -7,11 +7,12 @@ namespace DalleRex.MobileDevice
     using System.Collections.Generic;
     using DalleRex.CommonLib;
     using DalleRex.CommonData;
+    using DalleRex.PlugIn;
 
     /// <summary>
     /// The import areas and selection of regions/sites
     /// </summary>
-	public class ImportForm : System.Windows.Forms.Form
+	public class ImportForm : System.Windows.Forms.Form, IPlugInForm
 	{
 		#region Designer Code
 		// Required designer variable.

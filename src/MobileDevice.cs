@@ -116,6 +116,7 @@ namespace DalleRex.MobileDevice
 		
 		void IPlugBI.Init()
 		{
+			InitialiseComponents();
 		}
 
 
@@ -293,7 +294,21 @@ namespace DalleRex.MobileDevice
 
 				//Initialise NotificationStatus
 				objNotificationStatus = new Status(m_objRapi);
+
+				// The status icon shows while a device is docked
+				m_objRapi.RAPIConnected += new RAPIConnectedHandler(this.m_objRapi_RAPIConnected);
+				m_objRapi.RAPIDisconnected += new RAPIDisconnectedHandler(this.m_objRapi_RAPIDisconnected);
 			}
+		}
+
+		private void m_objRapi_RAPIConnected()
+		{
+			objNotificationStatus.StatusIcon.Visible = true;
+		}
+
+		private void m_objRapi_RAPIDisconnected()
+		{
+			objNotificationStatus.StatusIcon.Visible = false;
 		}
 
 		private void ToggleMenuEnable(bool a_State)

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using System.Globalization;
 using OpenNETCF.Desktop.Communication;
+using ProcessorArchitecture = OpenNETCF.Desktop.Communication.ProcessorArchitecture;
 
 namespace DalleRex.MobileDevice
 {
