@@ -2,7 +2,6 @@
 // message box that does not block its caller.
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace Valmebex.CommonStuff
@@ -90,7 +89,9 @@ namespace Valmebex.CommonStuff
 	}
 
 	/// <summary>
-	/// Shows a message box on a thread of its own, so that no caller waits for it.
+	/// Shows a message in a window of its own and returns at once, from any thread: the window is
+	/// made on the UI thread of the owner, or of the first open form. It has one OK button, as the
+	/// caller gets no answer.
 	/// </summary>
 	public static class ModelessMessageBox
 	{
@@ -106,9 +107,27 @@ namespace Valmebex.CommonStuff
 
 		public static void Show(IWin32Window a_objOwner, string a_strText, string a_strCaption, MessageBoxButtons a_Buttons)
 		{
-			Thread objThread = new Thread(delegate () { MessageBox.Show(a_strText, a_strCaption, a_Buttons); });
-			objThread.IsBackground = true;
-			objThread.Start();
+			Control objOwner = a_objOwner as Control ?? Application.OpenForms[0];
+			objOwner.BeginInvoke(new MethodInvoker(delegate
+			{
+				Form objBox = new Form();
+				objBox.Text = a_strCaption;
+				objBox.ClientSize = new Size(340, 90);
+				objBox.FormBorderStyle = FormBorderStyle.FixedDialog;
+				objBox.StartPosition = FormStartPosition.CenterScreen;
+				objBox.MinimizeBox = objBox.MaximizeBox = objBox.ShowInTaskbar = false;
+				Label lblText = new Label();
+				lblText.Text = a_strText;
+				lblText.SetBounds(10, 10, 320, 40);
+				Button btnOK = new Button();
+				btnOK.Text = "OK";
+				btnOK.SetBounds(132, 58, 75, 23);
+				btnOK.Click += delegate { objBox.Close(); };
+				objBox.Controls.Add(lblText);
+				objBox.Controls.Add(btnOK);
+				objBox.AcceptButton = btnOK;
+				objBox.Show(objOwner);
+			}));
 		}
 	}
 }

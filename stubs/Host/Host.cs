@@ -1,6 +1,7 @@
 // Stand-in for the desktop host program, and the start: an MDI main window whose database is the
 // folder named on the command line. It loads the Mobile Device plug-in, puts each of the plug-in's
-// menu items under the top menu that the item names, and ends the plug-in when it closes.
+// menu items under the top menu that the item names, and ends the plug-in when it closes (and so is
+// disposed).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -28,7 +29,13 @@ namespace DalleRex.Host
 			{
 				TopMenu(objItem.MenuName).MenuItems.Add(objItem);
 			}
-			FormClosed += delegate { m_objPlugIn.Term(); };
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				m_objPlugIn.Term();
+			base.Dispose(disposing);
 		}
 
 		private MenuItem TopMenu(string a_strText)
