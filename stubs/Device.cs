@@ -209,17 +209,18 @@ namespace OpenNETCF.Desktop.Communication
 			m_strPath = new string[] { "HKEY_CLASSES_ROOT", "HKEY_CURRENT_USER", "HKEY_LOCAL_MACHINE", "HKEY_USERS" }[a_hRoot - 0x80000000];
 		}
 
+		private RegistryKey(string a_strPath)
+		{
+			m_strPath = a_strPath;
+		}
+
 		public RegistryKey OpenSubKey(string a_strName)
 		{
 			string strPath = m_strPath + "\\" + a_strName;
 			foreach (string strLine in File.ReadAllLines(RAPI.LocalPath("device.ini")))
 			{
 				if (strLine.StartsWith(strPath + "\\"))
-				{
-					RegistryKey objKey = (RegistryKey)MemberwiseClone();
-					objKey.m_strPath = strPath;
-					return objKey;
-				}
+					return new RegistryKey(strPath);
 			}
 			return null;
 		}
