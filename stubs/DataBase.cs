@@ -70,12 +70,17 @@ namespace DalleRex.DataBaseLibrary
 			}
 		}
 
+		private string SiteFolder(PWObject a_objSite)
+		{
+			return Path.Combine(m_strFolder, a_objSite.Name);
+		}
+
 		/// <summary>
 		/// The lines of one of the site's files, or null where it is absent.
 		/// </summary>
 		private string[] ReadSiteFile(PWObject a_objSite, string a_strFile)
 		{
-			string strPath = Path.Combine(Path.Combine(m_strFolder, a_objSite.Name), a_strFile);
+			string strPath = Path.Combine(SiteFolder(a_objSite), a_strFile);
 			return File.Exists(strPath) ? File.ReadAllLines(strPath) : null;
 		}
 
@@ -118,7 +123,7 @@ namespace DalleRex.DataBaseLibrary
 		/// </summary>
 		private void WriteSiteFile(PWObject a_objSite, string a_strFile, string[] a_strLines, string a_strFunction)
 		{
-			string strSiteFolder = Path.Combine(m_strFolder, a_objSite.Name);
+			string strSiteFolder = SiteFolder(a_objSite);
 			Directory.CreateDirectory(strSiteFolder);
 			File.WriteAllLines(Path.Combine(strSiteFolder, a_strFile), a_strLines);
 

@@ -135,12 +135,17 @@ namespace OpenNETCF.Desktop.Communication
 			return Path.Combine(Environment.GetEnvironmentVariable("RAPI_DEVICE"), a_strDevicePath.Replace('\\', '/').TrimStart('/'));
 		}
 
+		internal static string[] DeviceIni
+		{
+			get { return File.ReadAllLines(LocalPath("device.ini")); }
+		}
+
 		/// <summary>
 		/// The value of a device.ini line, or null where there is none.
 		/// </summary>
 		internal static string Setting(string a_strName)
 		{
-			foreach (string strLine in File.ReadAllLines(LocalPath("device.ini")))
+			foreach (string strLine in DeviceIni)
 			{
 				if (strLine.StartsWith(a_strName + "="))
 					return strLine.Substring(a_strName.Length + 1);
@@ -155,10 +160,11 @@ namespace OpenNETCF.Desktop.Communication
 		public FileList EnumFiles(string a_strFileName)
 		{
 			string strLocal = LocalPath(a_strFileName);
-			if (!Docked || !Directory.Exists(Path.GetDirectoryName(strLocal)))
+			string strFolder = Path.GetDirectoryName(strLocal);
+			if (!Docked || !Directory.Exists(strFolder))
 				return null;
 			FileList objList = new FileList();
-			foreach (string strEntry in Directory.GetFileSystemEntries(Path.GetDirectoryName(strLocal), Path.GetFileName(strLocal)))
+			foreach (string strEntry in Directory.GetFileSystemEntries(strFolder, Path.GetFileName(strLocal)))
 			{
 				objList.Add(new FileInformation { FileName = Path.GetFileName(strEntry) });
 			}
@@ -217,12 +223,7 @@ namespace OpenNETCF.Desktop.Communication
 		public RegistryKey OpenSubKey(string a_strName)
 		{
 			string strPath = m_strPath + "\\" + a_strName;
-			foreach (string strLine in File.ReadAllLines(RAPI.LocalPath("device.ini")))
-			{
-				if (strLine.StartsWith(strPath + "\\"))
-					return new RegistryKey(strPath);
-			}
-			return null;
+			return Array.Exists(RAPI.DeviceIni, strLine => strLine.StartsWith(strPath + "\\")) ? new RegistryKey(strPath) : null;
 		}
 
 		public object GetValue(string a_strName)

@@ -102,7 +102,9 @@ namespace DalleRex.Tests
 		{
 			foreach (Control objChild in a_objParent.Controls)
 			{
-				T objFound = objChild as T != null && a_Match((T)objChild) ? (T)objChild : Find(objChild, a_Match);
+				T objFound = objChild as T;
+				if (objFound == null || !a_Match(objFound))
+					objFound = Find(objChild, a_Match);
 				if (objFound != null)
 					return objFound;
 			}
