@@ -49,6 +49,8 @@ namespace DalleRex.MobileDevice
                     {
                         ModelessMessageBox.Show(m_objSourcePlugIn.Host.MainForm, resourceManager.GetString("srNoDataBaseFound"), resourceManager.GetString("srDatabaseError"),
                                                    MessageBoxButtons.OK);
+                        Cursor.Current = Cursors.Arrow;
+                        RemoteDisconnect();
                         return false;
                     }
                     // An empty location builds no form but still returns true.
@@ -230,11 +232,13 @@ namespace DalleRex.MobileDevice
             Cursor objCursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
             
-            // The placeholder root is added only on first use. BuildTreeStructure later clears the
-            // tree and adds its own root.
+            // The placeholder root is added only on first use, with the empty site list as the form's
+            // Tag; both stay when the copy fails. BuildTreeStructure later clears the tree and adds its
+            // own root.
             if (m_ImportForm.TreeView.Nodes.Count == 0)
             {
                 m_ImportForm.TreeView.Nodes.Add(m_objRootNode);
+                m_ImportForm.Tag = m_SiteNodeList;
                 m_objRootObject = new PDAPWObject(null, null, ObjectType.ROOT, null);
             }
 
@@ -311,49 +315,60 @@ namespace DalleRex.MobileDevice
         /// <summary>
         /// Runs on the copy thread. Each top-level entry other than FileStructure.xml is treated as
         /// a folder, and the entries directly inside it are copied. There is one progress step per
-        /// top-level entry.
+        /// top-level entry. A failure shows its message and builds no tree; the progress form is
+        /// always closed at the end.
         /// </summary>
         private void RemotetoTempDB()
         {
-            FileList objFileList = m_objRapi.EnumFiles(Path.Combine(m_strDataBaseLocation, m_strAllExtensions));
-           
-            // Set again from the fresh listing, because the device contents may have changed since
-            // InitialiseDataBase counted them.
-            m_ProgressForm.MaxItems = objFileList.Count;
-
-            //second object level
-            foreach (FileInformation objFileItem in objFileList)
+            try
             {
-                if (objFileItem.FileName != "FileStructure.xml")
+                FileList objFileList = m_objRapi.EnumFiles(Path.Combine(m_strDataBaseLocation, m_strAllExtensions));
+           
+                // Set again from the fresh listing, because the device contents may have changed since
+                // InitialiseDataBase counted them.
+                m_ProgressForm.MaxItems = objFileList.Count;
+
+                //second object level
+                foreach (FileInformation objFileItem in objFileList)
                 {
-
-                    //copy the file structure
-                    string strDBLoc = Path.Combine(m_strDataBaseLocation, objFileItem.FileName);
-                    FileList objSubFileList = m_objRapi.EnumFiles(Path.Combine(strDBLoc, m_strAllExtensions));
-                    //iterate the file list
-                    if (objSubFileList != null)
+                    if (objFileItem.FileName != "FileStructure.xml")
                     {
-                        foreach (FileInformation objSubFileItem in objSubFileList)
-                        {
 
-                            //copy database data
-                            CopyToTempDatabase(Path.Combine(strDBLoc, objSubFileItem.FileName));
+                        //copy the file structure
+                        string strDBLoc = Path.Combine(m_strDataBaseLocation, objFileItem.FileName);
+                        FileList objSubFileList = m_objRapi.EnumFiles(Path.Combine(strDBLoc, m_strAllExtensions));
+                        //iterate the file list
+                        if (objSubFileList != null)
+                        {
+                            foreach (FileInformation objSubFileItem in objSubFileList)
+                            {
+
+                                //copy database data
+                                CopyToTempDatabase(Path.Combine(strDBLoc, objSubFileItem.FileName));
+                            }
                         }
                     }
+                    else
+                    {
+                        CopyToTempDatabase(Path.Combine(m_strDataBaseLocation, "FileStructure.xml"));
+                    }
+                    m_ProgressForm.Increment();
                 }
-                else
-                {
-                    CopyToTempDatabase(Path.Combine(m_strDataBaseLocation, "FileStructure.xml"));
-                }
-                m_ProgressForm.Increment();
-            }
 
-            // BuildTreeStructure touches Windows Forms controls, so it is passed to the UI thread
-            // with BeginInvoke rather than called on this copy thread. It is posted before the
-            // close, so that m_ProgressForm_FormClosed shows the import form after the tree is built.
-            BuildTreeDelegate objBuildTreeDel = new BuildTreeDelegate(BuildTreeStructure);
-            m_ProgressForm.BeginInvoke(objBuildTreeDel);
-            m_ProgressForm.CloseEx();
+                // BuildTreeStructure touches Windows Forms controls, so it is passed to the UI thread
+                // with BeginInvoke rather than called on this copy thread. It is posted before the
+                // close, so that m_ProgressForm_FormClosed shows the import form after the tree is built.
+                BuildTreeDelegate objBuildTreeDel = new BuildTreeDelegate(BuildTreeStructure);
+                m_ProgressForm.BeginInvoke(objBuildTreeDel);
+            }
+            catch (Exception e)
+            {
+                ModelessMessageBox.Show(e.Message);
+            }
+            finally
+            {
+                m_ProgressForm.CloseEx();
+            }
         }
         /// <summary>
         /// Holds the site nodes from the last tree build. GetSelectedSites reads it directly, and

@@ -97,11 +97,11 @@ namespace DalleRex.MobileDevice
         }
 
         /// <summary>
-        /// The walk stops at the tree's top node or at a node with no parent.
+        /// The walk stops at the tree's root node or at a node with no parent.
         /// </summary>
         private void RecurseParentsAndUncheck(TreeNode a_Node)
         {
-            if (a_Node != a_Node.TreeView.TopNode)
+            if (a_Node != a_Node.TreeView.Nodes[0])
             {
                 if (a_Node.Parent != null)
                 {

@@ -336,6 +336,7 @@ namespace DalleRex.MobileDevice
 			objBrowse.RootFolder = System.Environment.SpecialFolder.Desktop;
 			DialogResult objResult = objBrowse.ShowDialog(m_objHost.MainForm);
 			strRemoteDir = objBrowse.SelectedPath;
+			objBrowse.Dispose();
 
 			m_PDAImportManager = new Import(this);
 			m_PDAImportManager.CloseImport += new Import.CloseImportHandler(this.m_PDAImportManager_CloseImport);

@@ -107,6 +107,7 @@ namespace DalleRex.MobileDevice
 			StatusWindow objStatusWindow = new StatusWindow(m_objRapi);
 
 			objStatusWindow.ShowDialog();
+			objStatusWindow.Dispose();
 		}
 	}
 }

@@ -72,10 +72,22 @@ namespace DalleRex.Tests
 				Assert.True(Items(objHost)[0].Enabled);
 				Assert.Empty(objHost.MdiChildren);
 
-				// The device taken away while the import form is open
+				// A copy that fails, on a folder where only files are copied: its message, an empty tree, and the form can be closed
 				string strDevice = Ui.Device();
+				Directory.CreateDirectory(Path.Combine(strDevice, "My Documents", "DalleRex", "DataBase", "Outfall", "Archive"));
 				Items(objHost)[0].PerformClick();
+				Ui.Message("");
 				ImportForm objForm = objHost.MdiChildren.OfType<ImportForm>().Single();
+				Ui.Until(() => objForm.Visible);
+				FolderImportTests.Check(objForm, "Mobile Device", true);
+				Assert.False(Ui.Find<Button>(objForm, b => b.Text == "Import").Enabled);
+				Ui.Click(objForm, "Close");
+				Assert.True(Items(objHost)[0].Enabled);
+
+				// The device taken away while the import form is open
+				strDevice = Ui.Device();
+				Items(objHost)[0].PerformClick();
+				objForm = objHost.MdiChildren.OfType<ImportForm>().Single();
 				Ui.Until(() => objForm.Visible);
 				Directory.Move(strDevice, strDevice + ".away");
 				Ui.Until(() => !objForm.Visible);

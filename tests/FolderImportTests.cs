@@ -25,7 +25,7 @@ namespace DalleRex.Tests
 			});
 		}
 
-		private static void Check(ImportForm a_objForm, string a_strNode, bool a_blnChecked)
+		internal static void Check(ImportForm a_objForm, string a_strNode, bool a_blnChecked)
 		{
 			TreeNode objNode = Flatten(a_objForm.TreeView.Nodes).Single(n => n.Text == a_strNode);
 			objNode.Checked = a_blnChecked;
