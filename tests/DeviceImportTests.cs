@@ -79,7 +79,7 @@ namespace DalleRex.Tests
 				Ui.Message("");
 				ImportForm objForm = objHost.MdiChildren.OfType<ImportForm>().Single();
 				Ui.Until(() => objForm.Visible);
-				FolderImportTests.Check(objForm, "Mobile Device", true);
+				Ui.Check(objForm, "Mobile Device", true);
 				Assert.False(Ui.Find<Button>(objForm, b => b.Text == "Import").Enabled);
 				Ui.Click(objForm, "Close");
 				Assert.True(Items(objHost)[0].Enabled);

@@ -25,19 +25,6 @@ namespace DalleRex.Tests
 			});
 		}
 
-		internal static void Check(ImportForm a_objForm, string a_strNode, bool a_blnChecked)
-		{
-			TreeNode objNode = Flatten(a_objForm.TreeView.Nodes).Single(n => n.Text == a_strNode);
-			objNode.Checked = a_blnChecked;
-			// A click on the check box raises AfterCheck as the mouse's
-			typeof(TreeView).GetMethod("OnAfterCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(a_objForm.TreeView, new object[] { new TreeViewEventArgs(objNode, TreeViewAction.ByMouse) });
-		}
-
-		private static TreeNode[] Flatten(TreeNodeCollection a_Nodes)
-		{
-			return a_Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes))).ToArray();
-		}
-
 		private static ImportForm OpenFolder(HostForm a_objHost, string a_strFolder)
 		{
 			Pick(a_strFolder);
@@ -57,8 +44,8 @@ namespace DalleRex.Tests
 				Assert.Equal("Remote Database", objForm.TreeView.Nodes[0].Text);
 				Assert.Equal(3, objForm.TreeView.Nodes[0].Nodes[0].Nodes.Count + objForm.TreeView.Nodes[0].Nodes[1].Nodes.Count);
 
-				Check(objForm, "Reservoir", true);
-				Check(objForm, "Outfall", true);
+				Ui.Check(objForm, "Reservoir", true);
+				Ui.Check(objForm, "Outfall", true);
 				Ui.Click(objForm, "Import");
 				Ui.Until(() => objForm.Enabled);
 
@@ -94,24 +81,24 @@ namespace DalleRex.Tests
 			{
 				objHost.Show();
 				ImportForm objForm = OpenFolder(objHost, Ui.Database(Ui.NewFolder()));
-				TreeNode[] objNodes = Flatten(objForm.TreeView.Nodes);
+				TreeNode[] objNodes = Ui.Flatten(objForm.TreeView.Nodes);
 				Button objImport = Ui.Find<Button>(objForm, b => b.Text == "Import");
 				Assert.False(objImport.Enabled);
 
 				// Checking a group checks all below it, and enables Import
-				Check(objForm, "North", true);
+				Ui.Check(objForm, "North", true);
 				Assert.Equal(new[] { "North", "Reservoir", "Hills", "Pump House" }, objNodes.Where(n => n.Checked).Select(n => n.Text));
 				Assert.True(objImport.Enabled);
 
 				// Unchecking a node unchecks its ancestors, below the top node
-				Check(objForm, "Pump House", false);
+				Ui.Check(objForm, "Pump House", false);
 				Assert.Equal(new[] { "Reservoir" }, objNodes.Where(n => n.Checked).Select(n => n.Text));
 				Assert.True(objImport.Enabled);
-				Check(objForm, "Reservoir", false);
+				Ui.Check(objForm, "Reservoir", false);
 				Assert.False(objImport.Enabled);
 
 				// Refresh disables Import again
-				Check(objForm, "Outfall", true);
+				Ui.Check(objForm, "Outfall", true);
 				Assert.True(objImport.Enabled);
 				Ui.Click(objForm, "Refresh");
 				Assert.False(objImport.Enabled);

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DalleRex.MobileDevice;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -114,6 +116,19 @@ namespace DalleRex.Tests
 		public static void Click(Form a_objForm, string a_strButton)
 		{
 			Find<Button>(a_objForm, b => b.Text == a_strButton).PerformClick();
+		}
+
+		public static void Check(ImportForm a_objForm, string a_strNode, bool a_blnChecked)
+		{
+			TreeNode objNode = Flatten(a_objForm.TreeView.Nodes).Single(n => n.Text == a_strNode);
+			objNode.Checked = a_blnChecked;
+			// A click on the check box raises AfterCheck as the mouse's
+			typeof(TreeView).GetMethod("OnAfterCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(a_objForm.TreeView, new object[] { new TreeViewEventArgs(objNode, TreeViewAction.ByMouse) });
+		}
+
+		public static TreeNode[] Flatten(TreeNodeCollection a_Nodes)
+		{
+			return a_Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes))).ToArray();
 		}
 	}
 }
