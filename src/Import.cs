@@ -29,7 +29,6 @@ namespace DalleRex.MobileDevice
             bool blnConnectedToPDA = RemoteConnect();
             if (blnConnectedToPDA == true)
             {
-                Cursor objCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
                 try
                 {

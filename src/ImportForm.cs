@@ -63,8 +63,6 @@ namespace DalleRex.MobileDevice
                     e.Action == TreeViewAction.ByKeyboard
                 )
             {
-                TreeView objTreeView = sender as TreeView;
-                TreeNode objTopNode = objTreeView.TopNode;
                 TreeNode objSelectedNode = e.Node;
                 foreach (TreeNode objChildNode in objSelectedNode.Nodes)
                 {

@@ -141,7 +141,7 @@ namespace DalleRex.MobileDevice
 
 			if (iPlugInFormID==(int) FormID.MobileDeviceImport)
 			{
-				objIPlugInForm = new ImportForm() as IPlugInForm;
+				objIPlugInForm = new ImportForm();
 			}
 
 			return objIPlugInForm;
