@@ -116,10 +116,10 @@ namespace DalleRex.MobileDevice
         {
             foreach (TreeNode objNode in a_Node.Nodes)
             { 
-                PWObject objCurChild = (PWObject)a_Node.Tag;
+                PWObject objParentObject = (PWObject)a_Node.Tag;
                 if(
-                        (objCurChild.DataObjectType == ObjectType.GROUP) ||
-						(objCurChild.DataObjectType == ObjectType.SUBGROUP)
+                        (objParentObject.DataObjectType == ObjectType.GROUP) ||
+						(objParentObject.DataObjectType == ObjectType.SUBGROUP)
                    )
                 {
                     objNode.Checked = a_Node.Checked;

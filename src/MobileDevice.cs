@@ -223,7 +223,7 @@ namespace DalleRex.MobileDevice
 		/// The RAPI object is created on first request and then reused, so every caller gets the
 		/// same instance as the single element of ArgOut.
 		/// </summary>
-		private void GetRapiObject(ref PlugCmd aobjCmd)
+		private void GetRapiObject(ref PlugCmd a_objCmd)
 		{
 			ArrayList Data = new ArrayList();
 
@@ -237,7 +237,7 @@ namespace DalleRex.MobileDevice
 			}
 
 			Data.Add(m_objRapi);
-			aobjCmd.ArgOut = Data;
+			a_objCmd.ArgOut = Data;
 		}
 
 		/// <summary>
