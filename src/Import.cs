@@ -231,13 +231,11 @@ namespace DalleRex.MobileDevice
             Cursor objCursor = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
             
-            // The placeholder root is added only on first use, with the empty site list as the form's
-            // Tag; both stay when the copy fails. BuildTreeStructure later clears the tree and adds its
-            // own root.
+            // The placeholder root is added only on first use. BuildTreeStructure later clears the
+            // tree and adds its own root.
             if (m_ImportForm.TreeView.Nodes.Count == 0)
             {
                 m_ImportForm.TreeView.Nodes.Add(m_objRootNode);
-                m_ImportForm.Tag = m_SiteNodeList;
                 m_objRootObject = new PDAPWObject(null, null, ObjectType.ROOT, null);
             }
 
@@ -279,6 +277,9 @@ namespace DalleRex.MobileDevice
             if (m_ImportForm == null)
             {
                 m_ImportForm = new ImportForm();
+                // The site list is the form's Tag from the start, so that a check on the placeholder
+                // root, left when a copy fails, finds it.
+                m_ImportForm.Tag = m_SiteNodeList;
                 m_ImportForm.MdiParent = m_objSourcePlugIn.Host.MainForm;
                 m_ImportForm.FormClosing += new FormClosingEventHandler(m_ImportForm_FormClosing);
                 m_ImportForm.UserImport += new ImportForm.ImportDelegate(m_ImportForm_UserImport);
