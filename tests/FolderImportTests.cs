@@ -90,7 +90,7 @@ namespace DalleRex.Tests
 				Assert.Equal(new[] { "North", "Reservoir", "Hills", "Pump House" }, objNodes.Where(n => n.Checked).Select(n => n.Text));
 				Assert.True(objImport.Enabled);
 
-				// Unchecking a node unchecks its ancestors, below the top node
+				// Unchecking a node unchecks its ancestors
 				Ui.Check(objForm, "Pump House", false);
 				Assert.Equal(new[] { "Reservoir" }, objNodes.Where(n => n.Checked).Select(n => n.Text));
 				Assert.True(objImport.Enabled);

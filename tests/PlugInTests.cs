@@ -25,7 +25,7 @@ namespace DalleRex.Tests
 		[Fact]
 		public void ExecAndCreateForm()
 		{
-			string strDevice = Ui.Device();
+			Ui.Device();
 			using (HostForm objHost = new HostForm(Ui.NewFolder()))
 			{
 				objHost.Show();

@@ -122,7 +122,7 @@ namespace DalleRex.Tests
 		{
 			TreeNode objNode = Flatten(a_objForm.TreeView.Nodes).Single(n => n.Text == a_strNode);
 			objNode.Checked = a_blnChecked;
-			// A click on the check box raises AfterCheck as the mouse's
+			// AfterCheck as a mouse click on the check box raises it
 			typeof(TreeView).GetMethod("OnAfterCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(a_objForm.TreeView, new object[] { new TreeViewEventArgs(objNode, TreeViewAction.ByMouse) });
 		}
 
